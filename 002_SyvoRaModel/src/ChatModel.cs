@@ -8,7 +8,7 @@ namespace SyvoRa.Model
     public enum ChatType
     {
         /// <summary>
-        /// Types without a MessageType attribute (CR, CL, DND) have no matching message type.
+        /// Types without a MessageType attribute (CR, CL, DND, photo) have no matching message type.
         /// </summary>
         [MessageType(MessageType.Inbound)]
         MO,//Mobile Originated
@@ -24,7 +24,10 @@ namespace SyvoRa.Model
         LOG,
         DND,
         [MessageType(MessageType.Announcement)]
-        ILOG
+        ILOG,
+        [MessageType(MessageType.Announcement)]
+        status,
+        photo
     }
     public interface IChatBasic
     {

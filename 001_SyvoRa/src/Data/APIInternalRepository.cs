@@ -18,7 +18,7 @@ namespace SyvoRa.Data
         /// Returns the procedure's OUTVAL, or 0 when the call throws. Both ids are lower-cased
         /// before they are stored, so they are matched regardless of case.
         /// </summary>
-        public int AddForgetCustomerRequest(int groupId, string customerId, string actualCustId, CustomerIdType customerIdType = CustomerIdType.Email, QueueStatus queueStatus = QueueStatus.Waiting, string createdByUserId = "SYSTEM")
+        public int AddForgetCustomerRequest(int groupId, string customerId, string actualCustId, CustomerIdType customerIdType = CustomerIdType.EmailId, QueueStatus queueStatus = QueueStatus.Queued, string createdByUserId = "SYSTEM")
         {
             var val = 0;
             try
@@ -86,14 +86,14 @@ namespace SyvoRa.Data
 
                 if (dsResult.Tables[0].Rows.Count > 0)
                 {
-                    data = dsResult.Tables[0].Rows[0].Map<LivechatSettings>();
-                    data.VisibleHours.AddRange(dsResult.Tables[1].AsEnumerable().Select(x => x.Map<WidgetVisibleHour>()));
-                    data.BlacklistedIPs.AddRange(dsResult.Tables[2].AsEnumerable().Select(x => x.Map<BlacklistedIP>()));
+                    data = dsResult.Tables[0].Rows[0].MapData<LivechatSettings>();
+                    data.VisibleHours.AddRange(dsResult.Tables[1].AsEnumerable().Select(x => x.MapData<WidgetVisibleHour>()));
+                    data.BlacklistedIPs.AddRange(dsResult.Tables[2].AsEnumerable().Select(x => x.MapData<BlacklistedIP>()));
 
-                    var surveyFieldOptions = dsResult.Tables[4].AsEnumerable().Select(x => x.Map<SurveyFieldOption>()).ToList();
+                    var surveyFieldOptions = dsResult.Tables[4].AsEnumerable().Select(x => x.MapData<SurveyFieldOption>()).ToList();
                     data.SurveyFields.AddRange(dsResult.Tables[3].AsEnumerable().Select(x =>
                     {
-                        var surveyField = x.Map<SurveyField>();
+                        var surveyField = x.MapData<SurveyField>();
                         surveyField.options.AddRange(surveyFieldOptions.Where(y => y.field_id == surveyField.id));
                         return surveyField;
                     }));

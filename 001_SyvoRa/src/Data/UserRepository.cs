@@ -320,11 +320,11 @@ namespace SyvoRa.Data
                 // API Pagination info
                 if (dtUsers.Rows.Count > 0)
                 {
-                    usersInfo = dtUsers.Rows[0].Map<UsersDetailInfo>();
+                    usersInfo = dtUsers.Rows[0].MapData<UsersDetailInfo>();
                 }
 
                 // User info
-                usersInfo.Users.AddRange(dtUsers.AsEnumerable().Select(x => x.Map<UserInfo>()));
+                usersInfo.Users.AddRange(dtUsers.AsEnumerable().Select(x => x.MapData<UserInfo>()));
 
                 ChatGeneral.SendSuccessTrap(eTrapChat.C5000108, "UserRepository.GetUsers()", "spChat_API_GetUsers_V2");
             }
@@ -362,7 +362,7 @@ namespace SyvoRa.Data
                     return null;
                 }
 
-                userInfo = dsUserInfo.Tables[0].Rows[0].Map<UserDetailedInfo>();
+                userInfo = dsUserInfo.Tables[0].Rows[0].MapData<UserDetailedInfo>();
                 userInfo.CustomAttributes = GetSerializedCA(dsUserInfo.Tables[1]);
 
                 ChatGeneral.SendSuccessTrap(eTrapChat.C5000608, "UserRepository.GetUser()", "spChat_API_GetUser_V2");
@@ -414,7 +414,7 @@ namespace SyvoRa.Data
                     return null;
                 }
 
-                userInfo = dsUserInfo.Tables[0].Rows[0].Map<UserDetailedInfo>();
+                userInfo = dsUserInfo.Tables[0].Rows[0].MapData<UserDetailedInfo>();
                 userInfo.CustomAttributes = GetSerializedCA(dsUserInfo.Tables[1]);
 
                 ChatGeneral.SendSuccessTrap(eTrapChat.C5000609, "UserRepository.AddUser()", "spChat_API_CreateUser_V3");
@@ -464,7 +464,7 @@ namespace SyvoRa.Data
 
                 if (dataset.Tables.Count > 0)
                 {
-                    userDetailedInfo = dataset.Tables[0].Rows[0].Map<UserDetailedInfo>();
+                    userDetailedInfo = dataset.Tables[0].Rows[0].MapData<UserDetailedInfo>();
                     userDetailedInfo.CustomAttributes = GetSerializedCA(dataset.Tables[1]);
                 }
 
