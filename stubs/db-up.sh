@@ -4,7 +4,7 @@
 # 001_SyvoRa/db/SyvoRa.sql.
 set -euo pipefail
 cd "$(dirname "$0")/.."
-if ! dpkg -s mariadb-server >/dev/null 2>&1; then
+if [ ! -x /usr/sbin/mariadbd ]; then
   apt-get update -qq
   DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mariadb-server >/dev/null
 fi
