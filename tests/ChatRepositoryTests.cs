@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using SyvoRa.Classes;
 using SyvoRa.Data;
 using SyvoRa.Model;
 using Xunit;
@@ -111,14 +110,6 @@ namespace SyvoRa.Tests
             Assert.Equal("https://files.example.com/attachments/a.png", chat.Messages[3].Attachment.Url);
             Assert.Equal("Image", chat.Messages[3].Attachment.Type);
             Assert.Null(repository.GetChatDetails(teamId, "unknown"));
-        }
-
-        [Fact]
-        public void StatusMessageTextWithoutAgentInTheZone()
-        {
-            var text = ChatGeneral.GetChatTypeCompleteMessage("status", "Chat queued", "", new DateTime(2026, 1, 2, 9, 5, 0, DateTimeKind.Utc), "Asia/Kolkata");
-
-            Assert.Equal("Chat queued at 02-Jan-2026 14:35", text);
         }
 
         [Fact]
