@@ -115,6 +115,11 @@ namespace SyvoRa.Tests
             var filtered = repository.GetUsers(teamId, 1, 2, "ustatus=1 AND acceptingchats=1 AND loggedin=1");
             Assert.Equal(2, filtered.TotalCount);
             Assert.Equal(ids[2], filtered.Users.Single().Id);
+
+            var loginId = UserFiltrationCriteria.login_id.ParamMetaInfo();
+            Assert.True(loginId.IsValid(repository.GetUser(teamId, ids[1]).LoginId, out var value, out _));
+            var byLogin = repository.GetUsers(teamId, 10, 1, "loginid=" + (loginId.WrapBySingleQuotes ? $"'{value}'" : value));
+            Assert.Equal(ids[1], byLogin.Users.Single().Id);
         }
 
         [Fact]

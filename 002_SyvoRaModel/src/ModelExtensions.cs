@@ -48,7 +48,7 @@ namespace System.ComponentModel.DataAnnotations
             if (value == null) return true;
             ErrorMessage = string.Format("The status:{0} is not valid.", value);
             SyvoRa.Model.Enums.ChatStatus mystatus;
-            return Enum.TryParse(value.ToString(), true, out mystatus);
+            return Enum.TryParse(value.ToString(), true, out mystatus) && Enum.IsDefined(typeof(SyvoRa.Model.Enums.ChatStatus), mystatus);
         }
     }
 }

@@ -82,7 +82,7 @@ namespace SyvoRa.Model
         [OperatorsAttribute(OperatorMappings.eq | OperatorMappings.gt | OperatorMappings.lt | OperatorMappings.gte | OperatorMappings.lte)]
         active_chats,
         [OperatorsAttribute(OperatorMappings.eq)]
-        [ParamMetaInfo(SearchParamDataType.String)]
+        [ParamMetaInfo(SearchParamDataType.String, WrapBySingleQuotes = true)]
         login_id,
     }
 

@@ -17,10 +17,10 @@ namespace System.ComponentModel.DataAnnotations
 
             // ErrorMessage is set on the shared attribute instance for every value checked.
             ErrorMessage = string.Format("The status:{0} is not valid.", value);
-            // Enum.TryParse also accepts numeric strings, so "5" passes even though UserStatus has
-            // only 0 and 1.
+            // Enum.TryParse also accepts numeric strings, so the parsed value must be a member:
+            // "1" passes, "5" does not.
             SyvoRa.Model.UserStatus status;
-            return Enum.TryParse(value.ToString(), true, out status);
+            return Enum.TryParse(value.ToString(), true, out status) && Enum.IsDefined(typeof(SyvoRa.Model.UserStatus), status);
         }
     }
 
