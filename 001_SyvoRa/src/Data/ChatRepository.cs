@@ -496,10 +496,11 @@ namespace SyvoRa.Data
             }
             catch (Exception exp)
             {
-                // Failures are swallowed here too, so the method returns 0 both on error and when
-                // the procedure returns 0.
+                // The failure is rethrown after the log and the trap, so it is not taken for the
+                // procedure's 0.
                 TextLog.Error("", "syvoraapi", "procName:" + strProc + "::Message::" + exp.Message + "::StackTrace::" + exp.StackTrace);
                 DataUtil.SendFailureTrap(exp, eTrapApi.CheckCustomerInfo, ApiMethodName, strProc, "DSN_CHAT");
+                throw;
             }
 
             return blUserCreated;
