@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Sets up the database that DSN_WMS and DSN_CHAT name, in place of SQL Server: installs MariaDB
 # where it is missing, starts it, makes a fresh database syvora with its user and loads
-# 001_SyvoRa/db/SyvoRa.sql.
+# SyvoRa/db/SyvoRa.sql.
 set -euo pipefail
 cd "$(dirname "$0")/.."
 if [ ! -x /usr/sbin/mariadbd ]; then
@@ -15,4 +15,4 @@ CREATE DATABASE syvora;
 CREATE USER IF NOT EXISTS 'syvora'@'%' IDENTIFIED BY 'syvora';
 GRANT ALL ON syvora.* TO 'syvora'@'%';
 SQL
-mariadb syvora < 001_SyvoRa/db/SyvoRa.sql
+mariadb syvora < SyvoRa/db/SyvoRa.sql
