@@ -98,11 +98,11 @@ namespace SyvoRa.Model
                 var dict = new Dictionary<string, string>();
                 if (!string.IsNullOrEmpty(ChatMetaDetails))
                 {
-                    var foo = ChatMetaDetails.Split(new string[] { "{{|}}" }, StringSplitOptions.None);
-                    foreach (var f in foo)
+                    var pairs = ChatMetaDetails.Split(new string[] { "{{|}}" }, StringSplitOptions.None);
+                    foreach (var pair in pairs)
                     {
-                        var bar = f.Split(new string[] { "{{^}}" }, StringSplitOptions.None);
-                        dict.Add(bar[0], bar[1]);
+                        var keyValue = pair.Split(new string[] { "{{^}}" }, StringSplitOptions.None);
+                        dict.Add(keyValue[0], keyValue[1]);
                     }
                 }
                 return dict;

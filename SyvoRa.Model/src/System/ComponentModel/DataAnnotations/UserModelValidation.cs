@@ -88,10 +88,10 @@ namespace System.ComponentModel.DataAnnotations
 
             ErrorMessage = string.Format("The specified operator :{0} is not valid.", value);
 
-            SyvoRa.Model.OperatorMappings re;
+            SyvoRa.Model.OperatorMappings operatorMapping;
             // Accepts the member names eq, lt, gt, lte or gte in any case, and also numeric
             // strings.
-            return Enum.TryParse(value.ToString(), true, out re);
+            return Enum.TryParse(value.ToString(), true, out operatorMapping);
         }
     }
 }
