@@ -59,12 +59,12 @@ namespace SyvoRa.Data
             // WHERE is added and orderBy must start with a space. selectQuery, filtrationQuery and
             // orderBy go into the SQL text as given; only the queryDataCol values are sent as
             // parameters.
-            var procedureString = string.Format("{0}{1}{2}{3}", selectQuery, filtrationQuery != null ? string.Format("WHERE {0}", filtrationQuery) : string.Empty, orderBy, pagination);
+            var queryString = string.Format("{0}{1}{2}{3}", selectQuery, filtrationQuery != null ? string.Format("WHERE {0}", filtrationQuery) : string.Empty, orderBy, pagination);
 
             var conStr = ConfigurationManager.ConnectionStrings["DSN_WMS"].ConnectionString;
 
             using (var connection = new SqlConnection(conStr))
-            using (var queryCommand = new SqlCommand(procedureString, connection))
+            using (var queryCommand = new SqlCommand(queryString, connection))
             {
                 queryCommand.Connection.Open();
 
@@ -75,27 +75,27 @@ namespace SyvoRa.Data
                         // Each key has the form "name|typeNumber", where the number is cast
                         // straight to SqlDbType. A key without '|' throws
                         // IndexOutOfRangeException, and a non-numeric type throws FormatException.
-                        var type = item.Key.Split('|');
+                        var keyParts = item.Key.Split('|');
 
-                        var name = new SqlParameter(type[0], (SqlDbType)int.Parse(type[1]));
-                        name.Value = item.Value;
+                        var parameter = new SqlParameter(keyParts[0], (SqlDbType)int.Parse(keyParts[1]));
+                        parameter.Value = item.Value;
 
-                        queryCommand.Parameters.Add(name);
+                        queryCommand.Parameters.Add(parameter);
 
                     }
                 }
 
                 using (var queryReader = queryCommand.ExecuteReader())
                 {
-                    DataTable schemaTable = new DataTable();
+                    DataTable dataTable = new DataTable();
 
                     // Load reads every row before it returns, so the connection can be closed
                     // before the table is handed back.
-                    schemaTable.Load(queryReader);
+                    dataTable.Load(queryReader);
 
                     queryCommand.Connection.Close();
 
-                    return schemaTable;
+                    return dataTable;
                 }
             }
         }
@@ -142,9 +142,9 @@ namespace SyvoRa.Data
             // GetField takes the member name, so a value that is not a single declared member,
             // such as a combined flag or an undefined number, gives null and the next call throws
             // NullReferenceException.
-            var attributes = value.GetType().GetField(value.ToString());
+            var field = value.GetType().GetField(value.ToString());
 
-            var messageType = attributes.GetCustomAttributes(typeof(MessageTypeAttribute), false).FirstOrDefault() as MessageTypeAttribute;
+            var messageType = field.GetCustomAttributes(typeof(MessageTypeAttribute), false).FirstOrDefault() as MessageTypeAttribute;
 
             // A member without the attribute maps to the enum's default value rather than failing.
             if (messageType == null)
@@ -160,9 +160,9 @@ namespace SyvoRa.Data
         /// <returns></returns>
         public static ChatType MessageType(this MessageType value)
         {
-            var attributes = value.GetType().GetField(value.ToString());
+            var field = value.GetType().GetField(value.ToString());
 
-            var chatType = attributes.GetCustomAttributes(typeof(ChatTypeAttribute), false).FirstOrDefault() as ChatTypeAttribute;
+            var chatType = field.GetCustomAttributes(typeof(ChatTypeAttribute), false).FirstOrDefault() as ChatTypeAttribute;
 
             if (chatType == null)
                 return default(ChatType);
@@ -177,11 +177,11 @@ namespace SyvoRa.Data
         /// <returns></returns>
         public static String Description(this Enum value)
         {
-            var attributes = value.GetType().GetField(value.ToString());
+            var field = value.GetType().GetField(value.ToString());
 
             // First() throws InvalidOperationException when the member has no
             // DescriptionAttribute, unlike the lookups around it that fall back to a default.
-            var description = (DescriptionAttribute)attributes.GetCustomAttributes(typeof(DescriptionAttribute), false).First();
+            var description = (DescriptionAttribute)field.GetCustomAttributes(typeof(DescriptionAttribute), false).First();
             return description.Description;
         }
 
@@ -192,9 +192,9 @@ namespace SyvoRa.Data
         /// <returns></returns>
         public static OperatorMappings AllowedOperators(this Enum value)
         {
-            var attributes = value.GetType().GetField(value.ToString());
+            var field = value.GetType().GetField(value.ToString());
 
-            var allowedOperators = attributes.GetCustomAttributes(typeof(OperatorsAttribute), false).FirstOrDefault() as OperatorsAttribute;
+            var allowedOperators = field.GetCustomAttributes(typeof(OperatorsAttribute), false).FirstOrDefault() as OperatorsAttribute;
 
             if (allowedOperators == null)
                 return default(OperatorMappings);
@@ -230,7 +230,7 @@ namespace SyvoRa.Data
             // given, in which case fileName is used. Split always returns at least one element, so
             // the "Exception" fallback is reached only when that condition fails for another
             // reason.
-            TextLog.DBError(string.Empty, classArray.Length > 0 && string.IsNullOrEmpty(fileName) ? classArray.First() : (!string.IsNullOrEmpty(fileName)) ? fileName.ToString() : "Exception",
+            TextLog.DBError(string.Empty, classArray.Length > 0 && string.IsNullOrEmpty(fileName) ? classArray.First() : (!string.IsNullOrEmpty(fileName)) ? fileName : "Exception",
                 string.Format("{0}|{1}|Exception: {2}|StackTrace: {3}", procedureName, senderName, ex.Message, ex.StackTrace));
 
             // Connectivity failures are detected only by this text in the message. They are
@@ -268,11 +268,11 @@ namespace SyvoRa.Data
         /// <returns></returns>
         public static ParamMetaInfoAttribute ParamMetaInfo(this Enum searchCriteria)
         {
-            var attributes = searchCriteria.GetType().GetField(searchCriteria.ToString());
+            var field = searchCriteria.GetType().GetField(searchCriteria.ToString());
 
             // This throws when the member lacks ParamMetaInfoAttribute, so every enum value passed
             // here must carry one.
-            return (ParamMetaInfoAttribute)attributes.GetCustomAttributes(typeof(ParamMetaInfoAttribute), false).First();
+            return (ParamMetaInfoAttribute)field.GetCustomAttributes(typeof(ParamMetaInfoAttribute), false).First();
         }
 
         #endregion
