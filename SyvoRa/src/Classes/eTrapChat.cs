@@ -1,7 +1,7 @@
 namespace SyvoRa.Classes
 {
     /// <summary>
-    /// Trap codes of the chat jobs; a C-member's value is its number.
+    /// Trap codes that the repositories send; a C-member's value is its number.
     /// </summary>
     public enum eTrapChat
     {

@@ -10,9 +10,9 @@ namespace SyvoRa.Contract
 
         LivechatSettings GetLivechatSettings(string serviceKey, string host, string reqIPAddress, out int outVal);
 
-        SurveyFieldData UpdateSurveyData(string browserThubprint, string threadId, string socialId, List<SurveyFieldData> fieldsData);
+        SurveyFieldData UpdateSurveyData(string browserThumbprint, string threadId, string socialId, List<SurveyFieldData> fieldsData);
 
-        string GetWidgetTimezone(string apppId);
+        string GetWidgetTimezone(string appId);
 
         DataTable GetLcOooMsg(string serviceKey, int day, string userTime, string host, ref int iRes);
     }

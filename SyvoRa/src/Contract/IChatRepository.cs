@@ -6,7 +6,7 @@ namespace SyvoRa.Contract
 {
     public interface IChatRepository
     {
-        bool CheckTeamAsset(int groupid, int teamId, int channelId, string assestId);
+        bool CheckTeamAsset(int groupid, int teamId, int channelId, string assetId);
 
         DataSet GetTeamDetails(int teamid, int userGroupId);
 

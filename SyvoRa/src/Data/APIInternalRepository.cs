@@ -130,18 +130,17 @@ namespace SyvoRa.Data
                             break;
                         }
                     }
-                    verifyIP = null;
                     if (!isBlockedIP)
                     {
                         var appTimeZ = GetWidgetTimezone(serviceKey);
                         // Visible hours and out-of-office messages are checked against the
                         // widget's own timezone, not the server clock.
-                        var GetUserTime = CustomTime.GetUserDateTime(appTimeZ, CustomTime.Get());
+                        var userTime = CustomTime.GetUserDateTime(appTimeZ, CustomTime.Get());
                         // A site with no visible hours is always visible. Otherwise one enabled
                         // row (status 1) for today's weekday must contain the current time, with
                         // both ends inclusive; e.g. 09:00–17:00 matches at exactly 17:00 but not
                         // at 17:01.
-                        if (data.VisibleHours.Count() > 0 && data.VisibleHours.Find(x => ((x.weekday == (int)GetUserTime.DayOfWeek) && x.status == 1 && x.starttime <= GetUserTime.TimeOfDay && x.endtime >= GetUserTime.TimeOfDay)) == null)
+                        if (data.VisibleHours.Count() > 0 && data.VisibleHours.Find(x => ((x.weekday == (int)userTime.DayOfWeek) && x.status == 1 && x.starttime <= userTime.TimeOfDay && x.endtime >= userTime.TimeOfDay)) == null)
                         {
                             //if doesn't have any hit then ignore the data
                             data = null;
@@ -153,7 +152,7 @@ namespace SyvoRa.Data
                             int res = 10;
                             // The time of day is passed as text to a DateTime parameter, so the
                             // string form of TimeOfDay must stay one the database converts.
-                            var oooMsgData = GetLcOooMsg(serviceKey, (int)GetUserTime.DayOfWeek, GetUserTime.TimeOfDay.ToString(), host, ref res);
+                            var oooMsgData = GetLcOooMsg(serviceKey, (int)userTime.DayOfWeek, userTime.TimeOfDay.ToString(), host, ref res);
                             // An OUTVAL of 1 means an out-of-office message applies and agents are
                             // shown as unavailable; 2 means no message and the availability comes
                             // from the returned row. Any other value leaves OooMsg as it was.
@@ -173,8 +172,7 @@ namespace SyvoRa.Data
                             else if (res == 2)
                             {
                                 data.OooMsg.outoff_office_msg = string.Empty;
-                                var agentavail = int.Parse(oooMsgData.Rows[0]["agentavail"].ToString());
-                                data.OooMsg.agentAvail = agentavail;
+                                data.OooMsg.agentAvail = int.Parse(oooMsgData.Rows[0]["agentavail"].ToString());
                             }
                         }
                     }
@@ -249,13 +247,13 @@ namespace SyvoRa.Data
         {
             // Ids must be unique within the list and every cond_field_id must point to a field in
             // the same list.
-            SurveyField singleField = surveyFields.Single(x => x.id == field.cond_field_id);
-            field.ConditionalField = singleField;
-            singleField.cond_processed = true;
+            SurveyField targetField = surveyFields.Single(x => x.id == field.cond_field_id);
+            field.ConditionalField = targetField;
+            targetField.cond_processed = true;
 
-            if (singleField.cond_field_id != null)
+            if (targetField.cond_field_id != null)
             {
-                BindConditionalField(singleField, surveyFields);
+                BindConditionalField(targetField, surveyFields);
             }
         }
 
@@ -264,27 +262,27 @@ namespace SyvoRa.Data
         /// saved (or the list was empty), and otherwise the answer that failed; answers after it
         /// are not attempted.
         /// </summary>
-        public SurveyFieldData UpdateSurveyData(string browserThubprint, string threadId, string socialId, List<SurveyFieldData> fieldsData)
+        public SurveyFieldData UpdateSurveyData(string browserThumbprint, string threadId, string socialId, List<SurveyFieldData> fieldsData)
         {
             var i = 0;
             var result = true;
-            SurveyFieldData temp = null;
+            SurveyFieldData fieldData = null;
             for (; i < fieldsData.Count; i++)
             {
                 //Update
-                temp = fieldsData[i];
+                fieldData = fieldsData[i];
 
                 // Name answers, and email answers marked as profile data, go to the customer
                 // record; all other answers go to the survey store.
-                if (temp.field_type == FieldType.Name || (temp.field_type == FieldType.Email && temp.is_profile_type))
+                if (fieldData.field_type == FieldType.Name || (fieldData.field_type == FieldType.Email && fieldData.is_profile_type))
                 {
-                    result = UpdateNameOrEmail(browserThubprint, threadId, socialId, temp);
+                    result = UpdateNameOrEmail(browserThumbprint, threadId, socialId, fieldData);
                     //update it to the customer table
                 }
                 else
                 {
                     //update the survey details
-                    result = UpdateSurveyData(browserThubprint, threadId, socialId, temp);
+                    result = UpdateSurveyData(browserThumbprint, threadId, socialId, fieldData);
                 }
 
                 //In case of false
@@ -294,14 +292,14 @@ namespace SyvoRa.Data
             if (result)
                 return null;
 
-            return temp;
+            return fieldData;
         }
 
         /// <summary>
         /// Returns false when the procedure reports an OUTVAL above 100 or the call throws; the
         /// false path from OUTVAL sends no trap.
         /// </summary>
-        private bool UpdateNameOrEmail(string browserThubprint, string threadId, string socialId, SurveyFieldData fieldData)
+        private bool UpdateNameOrEmail(string browserThumbprint, string threadId, string socialId, SurveyFieldData fieldData)
         {
             var outval = 100;
 
@@ -310,7 +308,7 @@ namespace SyvoRa.Data
                 using (var DBf = new DBFactory("DSN_WMS"))
                 {
                     DBf.AddInParam("APPID", SqlType.VarChar, 200, socialId);
-                    DBf.AddInParam("BROWSERTHUBPRINT", SqlType.NVarChar, 200, browserThubprint);
+                    DBf.AddInParam("BROWSERTHUBPRINT", SqlType.NVarChar, 200, browserThumbprint);
                     DBf.AddInParam("THREADID", SqlType.NVarChar, 2000, threadId);
                     DBf.AddInParam("ISNAME", SqlType.Bit, (fieldData.field_type == FieldType.Name));
                     DBf.AddInParam("VALUE", SqlType.NVarChar, 250, fieldData.value);
@@ -338,7 +336,7 @@ namespace SyvoRa.Data
         /// <summary>
         /// Same OUTVAL rule as UpdateNameOrEmail: above 100, or any exception, counts as failure.
         /// </summary>
-        private bool UpdateSurveyData(string browserThubprint, string threadId, string socialId, SurveyFieldData fieldData)
+        private bool UpdateSurveyData(string browserThumbprint, string threadId, string socialId, SurveyFieldData fieldData)
         {
             var outval = 100;
 
@@ -347,7 +345,7 @@ namespace SyvoRa.Data
                 using (var DBf = new DBFactory("DSN_WMS"))
                 {
                     DBf.AddInParam("APPID", SqlType.VarChar, 200, socialId);
-                    DBf.AddInParam("BROWSERTHUBPRINT", SqlType.NVarChar, 200, browserThubprint);
+                    DBf.AddInParam("BROWSERTHUBPRINT", SqlType.NVarChar, 200, browserThumbprint);
                     DBf.AddInParam("THREADID", SqlType.NVarChar, 2000, threadId);
                     DBf.AddInParam("ISPROFILEDATA", SqlType.Bit, fieldData.is_profile_type);
                     DBf.AddInParam("FIELDNAME", SqlType.NVarChar, 30, fieldData.name);
@@ -376,7 +374,7 @@ namespace SyvoRa.Data
         /// <summary>
         /// Returns an empty string when the procedure call throws.
         /// </summary>
-        public string GetWidgetTimezone(string apppId)
+        public string GetWidgetTimezone(string appId)
         {
             var strRes = string.Empty;
             const string sqlSP = "SPCHAT_API_GETWEBCHAT_TIMEZONE_V1";
@@ -385,7 +383,7 @@ namespace SyvoRa.Data
             {
                 using (DBFactory DB = new DBFactory("DSN_WMS"))
                 {
-                    DB.AddInParam("APPID", SqlType.VarChar, apppId);
+                    DB.AddInParam("APPID", SqlType.VarChar, appId);
                     DB.AddInOutParam("RETVAL", SqlType.VarChar, 200, strRes);
                     DB.RunProc(sqlSP);
                     strRes = DB.GetOutValue("RETVAL").ToString();
@@ -405,7 +403,7 @@ namespace SyvoRa.Data
         /// </summary>
         public DataTable GetLcOooMsg(string serviceKey, int day, string userTime, string host, ref int iRes)
         {
-            var outval = new DataTable();
+            var dtOooMsg = new DataTable();
             const string sqlSP = "SPCHAT_GETLCOOOMSG_V2";
             const string sqlAct = "SqlProfileActions.GetLcOooMsg()";
             try
@@ -417,7 +415,7 @@ namespace SyvoRa.Data
                     DB.AddInParam("USERTIME", SqlType.DateTime, userTime);
                     DB.AddInParam("HOST", SqlType.VarChar, host);
                     DB.AddOutParam("OUTVAL", SqlType.Int, 10);
-                    DB.RunProc(sqlSP, out outval);
+                    DB.RunProc(sqlSP, out dtOooMsg);
                     iRes = int.Parse(DB.GetOutValue("OUTVAL").ToString());
                 }
                 DataUtil.SendSuccessTrap(eTrapApi.GetLcOooMsg, sqlAct, sqlSP);
@@ -426,7 +424,7 @@ namespace SyvoRa.Data
             {
                 DataUtil.SendFailureTrap(ex, eTrapApi.GetLcOooMsg, sqlAct, sqlSP, "DSN_CHAT", null);
             }
-            return outval;
+            return dtOooMsg;
         }
     }
 }

@@ -25,11 +25,11 @@ namespace SyvoRa.Data
         /// <param name="groupid">group id</param>
         /// <param name="teamId">team id</param>
         /// <param name="channelId">channel id</param>
-        /// <param name="assestId">assest id</param>
+        /// <param name="assetId">asset id</param>
         /// <returns>
         /// The <see cref="bool"/>.
         /// </returns>
-        public bool CheckTeamAsset(int groupid, int teamId, int channelId, string assestId)
+        public bool CheckTeamAsset(int groupid, int teamId, int channelId, string assetId)
         {
             var blVal = false;
             try
@@ -39,7 +39,7 @@ namespace SyvoRa.Data
                     Idb.AddInParam("GROUPID", SqlType.BigInt, groupid);
                     Idb.AddInParam("TeamId", SqlType.BigInt, teamId);
                     Idb.AddInParam("channelId", SqlType.BigInt, channelId);
-                    Idb.AddInParam("ASSETID", SqlType.DBString, assestId);
+                    Idb.AddInParam("ASSETID", SqlType.DBString, assetId);
                     Idb.AddOutParam("retval", SqlType.BigInt, 1);
                     Idb.RunProc("SPCHAT_API_CheckAssetDetails_V1");
                     // The out value is cast straight to int. If the procedure leaves retval NULL
@@ -222,12 +222,12 @@ namespace SyvoRa.Data
             // DataUtil.CustomMeta. Both are pasted into the SQL text rather than bound as
             // parameters. Any other literal brace in the query must be doubled, or string.Format
             // throws.
-            var unFilterdParams = string.Format(unFilteredQuery, teamId,
+            var unFilteredParams = string.Format(unFilteredQuery, teamId,
                 !string.IsNullOrEmpty(DataUtil.CustomMeta) ? string.Format("OR LM.metaname IN ({0})", DataUtil.CustomMeta) : string.Empty);
             var sortingCol = " order by A.createdat desc";
             // The sort clause is passed apart from the inner query because ORDER BY is not allowed
             // inside the derived table A. It refers to the alias createdat, not to date_create.
-            var dtData = DataUtil.GetPaginatedData(teamId, page, pageSize, unFilterdParams, sortingCol, queryDataCol, filtrationQuery);
+            var dtData = DataUtil.GetPaginatedData(teamId, page, pageSize, unFilteredParams, sortingCol, queryDataCol, filtrationQuery);
             resData.Chats.AddRange(dtData.AsEnumerable().Select(x => DataUtil.MapData<ChatBasic>(x)));
 
             return resData;

@@ -264,11 +264,11 @@ namespace SyvoRa.Data
             return agentExists;
         }
 
-        private string GetSerializedCustomAttributes(JObject attributesObjctt)
+        private string GetSerializedCustomAttributes(JObject attributesObject)
         {
             string serializedAttributes = string.Empty;
 
-            var keys = attributesObjctt.Properties().ToArray();
+            var keys = attributesObject.Properties().ToArray();
             for(int i = 0; i < keys.Length; i++)
             {
                 string key = keys[i].Name;
