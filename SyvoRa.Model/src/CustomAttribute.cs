@@ -128,8 +128,8 @@ namespace SyvoRa.Model
                 case SearchParamDataType.DateTime:
                     if (!String.IsNullOrEmpty(InputPattern))
                     {
-                        Regex regex1 = new Regex(InputPattern, RegexOptions.IgnoreCase);
-                        isValid = regex1.IsMatch(data);
+                        Regex regex = new Regex(InputPattern, RegexOptions.IgnoreCase);
+                        isValid = regex.IsMatch(data);
                     }
                     if (!isValid)
                         return false;
@@ -168,40 +168,40 @@ namespace SyvoRa.Model
                 case SearchParamDataType.Boolean:
                     if (!String.IsNullOrEmpty(InputPattern))
                     {
-                        Regex regex1 = new Regex(InputPattern, RegexOptions.IgnoreCase);
-                        isValid = regex1.IsMatch(data);
+                        Regex regex = new Regex(InputPattern, RegexOptions.IgnoreCase);
+                        isValid = regex.IsMatch(data);
                     }
                     if (!isValid)
                         return false;
 
-                    bool result1;
-                    if (!bool.TryParse(data, out result1))
+                    bool boolResult;
+                    if (!bool.TryParse(data, out boolResult))
                     {
                         return false;
                     }
 
-                    value = result1;
+                    value = boolResult;
 
                     if (DependencyValue == null)
                         return true;
 
                     // DependencyValue must be a boxed bool. The accepting_chats field uses true,
                     // so accepting_chats=true adds "loggedin=1".
-                    if (result1 == (bool)DependencyValue)
+                    if (boolResult == (bool)DependencyValue)
                         dependantCondition = DependencyCondition;
 
                     break;
                 case SearchParamDataType.Numeric:
                     if (!String.IsNullOrEmpty(InputPattern))
                     {
-                        Regex regex1 = new Regex(InputPattern, RegexOptions.IgnoreCase);
-                        isValid = regex1.IsMatch(data);
+                        Regex regex = new Regex(InputPattern, RegexOptions.IgnoreCase);
+                        isValid = regex.IsMatch(data);
                     }
                     if (!isValid)
                         return false;
 
-                    double result2;
-                    if (!double.TryParse(data, out result2))
+                    double numericResult;
+                    if (!double.TryParse(data, out numericResult))
                     {
                         return false;
                     }
@@ -209,7 +209,7 @@ namespace SyvoRa.Model
                     if (OutType != null)
                     {
                         // The cast truncates, so 1.9 is checked as member 1 while value keeps 1.9.
-                        if (Enum.IsDefined(OutType, (int)result2))
+                        if (Enum.IsDefined(OutType, (int)numericResult))
                         {
                             isValid = true;
                         }
@@ -219,14 +219,14 @@ namespace SyvoRa.Model
                         }
                     }
 
-                    value = result2;
+                    value = numericResult;
 
                     if (DependencyValue == null)
                         return true;
 
                     // DependencyValue must be a boxed double; a boxed int throws on this unboxing
                     // cast.
-                    if (result2 == (double)DependencyValue)
+                    if (numericResult == (double)DependencyValue)
                         dependantCondition = DependencyCondition;
 
                     break;
